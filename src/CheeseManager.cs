@@ -64,9 +64,9 @@ public class CheeseManager : MonoBehaviour
             }
         }
 
-        // Icons beyond the level's cheese total are hidden, e.g. 3 icons with 2 cheese hides index
-        // 2.
-        for (int i = totalCheese; i < cheeseIcons.Length; i++)
+        // Icons beyond the level's cheese total are hidden at the front, where the fill ends, e.g. 3
+        // icons with 2 cheese hides index 0.
+        for (int i = 0; i < cheeseIcons.Length - totalCheese; i++)
         {
             cheeseIcons[i].enabled = false;
         }

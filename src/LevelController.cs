@@ -8,6 +8,7 @@ public class LevelController : MonoBehaviour
     /// </summary>
     public static int LastCompletedLevel { get; private set; }
     public static int LastCollectedCheese { get; private set; }
+    public static int PreviousCollectedCheese { get; private set; }
 
     [SerializeField] private int levelIndex = 1;
 
@@ -25,6 +26,7 @@ public class LevelController : MonoBehaviour
         if (CheeseManager.Instance != null)
         {
             LastCollectedCheese = CheeseManager.Instance.CollectedCount;
+            PreviousCollectedCheese = CheeseProgressManager.Instance.GetLevelProgress(levelIndex);
             CheeseProgressManager.Instance.SaveLevelProgress(levelIndex, LastCollectedCheese);
         }
 

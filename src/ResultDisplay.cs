@@ -13,12 +13,11 @@ public class ResultDisplay : MonoBehaviour
 
     void Start()
     {
-        int completedLevel = LevelController.LastCompletedLevel;
-        int collectedCheese = CheeseManager.Instance.CollectedCount;
-        int previousProgress = CheeseProgressManager.Instance.GetLevelProgress(completedLevel);
+        int collectedCheese = LevelController.LastCollectedCheese;
+        int previousProgress = LevelController.PreviousCollectedCheese;
 
         UpdateCheeseIcons(collectedCheese);
-        // The record label shows only when this run's count is higher than the stored one.
+        // The record label shows only when this run's count is higher than the one stored before it.
         newRecordText.gameObject.SetActive(collectedCheese > previousProgress);
     }
 
