@@ -113,10 +113,10 @@ public static class Scenes
                         buttons.Add(button);
                         break;
                     case 'D':
-                        GameObject door = Cell(new GameObject("Door"), at, false);
-                        door.layer = LayerMask.NameToLayer("Wall");
-                        doors.Add(door.AddComponent<DoorController>());
-                        doors[^1].openPositionOffset = doorOffset;
+                        var door = Cell(new GameObject("Door"), at, false).AddComponent<DoorController>();
+                        door.gameObject.layer = LayerMask.NameToLayer("Wall");
+                        door.openPositionOffset = doorOffset;
+                        doors.Add(door);
                         break;
                     case 'F':
                         Cell(new GameObject("Finish Hole"), at, true).AddComponent<FinishHole>();

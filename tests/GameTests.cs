@@ -94,7 +94,7 @@ public class GameTests : IDisposable
     {
         string shown = Run("click Level 1", "press 4.2 1.2", "release 4.1 1.6",
             "press 3.2 0.2", "move 3.2 1.2", "release 2.2 1.2", "wait 0.02", "show");
-        Assert.DoesNotContain("Marker", shown.Replace("Marker Placer", "").Replace("Markers", ""));
+        Assert.Equal(0, Count(shown, "^Marker (Up|Right|Down|Left)"));
         Assert.Contains("text \"3/3\"", shown);
 
         shown = Run("press 2.2 1.2", "release 1.2 1.2", "press 3.2 1.2", "release 2.2 1.2",
