@@ -159,8 +159,10 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live() => objects.Where(g => g.activeSelf);
 
-        internal static IEnumerable<Collider2D> Colliders()
-            => Live().SelectMany(g => g.components).OfType<Collider2D>().Where(c => c.enabled);
+        // The components of type T on active objects.
+        internal static IEnumerable<T> Live<T>() => Live().SelectMany(g => g.components).OfType<T>();
+
+        internal static IEnumerable<Collider2D> Colliders() => Live<Collider2D>().Where(c => c.enabled);
 
         internal static void LoadScene(string name)
         {
@@ -239,8 +241,7 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Behaviours()
-            => Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+        static List<MonoBehaviour> Behaviours() => Live<MonoBehaviour>().ToList();
 
         static bool Runs(MonoBehaviour b) => b.enabled && b.gameObject.activeSelf && !b.destroyed;
 

@@ -34,8 +34,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
             => (target as GameObject ?? ((Component)target).gameObject).kept = true;
 
-        public static T FindAnyObjectByType<T>() where T : Object
-            => Engine.Live().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindAnyObjectByType<T>() where T : Object => Engine.Live<T>().FirstOrDefault();
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
             => Copy(original, parent, null);
