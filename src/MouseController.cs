@@ -208,6 +208,8 @@ public class MouseController : MonoBehaviour
     // Метод для управления направлением (если нужно будет реализовать мышью):
     public void TryChangeDirection(Vector2Int newDirection)
     {
+        // A step or turn that is still running owns the rotation and the index.
+        if (isMoving) return;
         if (directions[currentDirectionIndex] == newDirection) return;
 
         int newIndex = System.Array.IndexOf(directions, newDirection);

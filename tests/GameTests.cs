@@ -121,6 +121,11 @@ public class GameTests : IDisposable
         Assert.Contains("sprite Marker Left shown", Run("wait 1", "show"));
         Assert.Contains("2,1.5 90|1,1.5 90|1,1.5 0|1,1.5 270|2,1.5 270", Trace(8));
         Assert.Contains("Cheese collected: 2/3", output.ToString());
+
+        // A marker dropped under the mouse while it turns at a wall leaves the turn whole.
+        Play.Start(prefs);
+        Run("click Level 1", "wait 1.92", "press 7.2 3.2", "release 7.2 2.2");
+        Assert.Contains("7,3.5 90|6,3.5 90", Trace(2));
     }
 
     [Fact]
