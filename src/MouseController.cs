@@ -73,7 +73,7 @@ public class MouseController : MonoBehaviour
         Vector2Int forwardDirection = directions[currentDirectionIndex];
         // Cells are one unit apart, so the cell ahead is the current position plus the unit
         // direction.
-        Vector2 forwardPosition = (Vector2)transform.position + (Vector2)forwardDirection * 1f;
+        Vector2 forwardPosition = (Vector2)transform.position + (Vector2)forwardDirection * GridManager.CellSize;
 
         // When forward is blocked, the right turn comes first. IsDeadEnd repeats the forward
         // check, then checks right and left.
@@ -92,7 +92,7 @@ public class MouseController : MonoBehaviour
 
                 // Проверяем новое направление на препятствия
                 forwardDirection = directions[currentDirectionIndex];
-                forwardPosition = (Vector2)transform.position + (Vector2)forwardDirection * 1f;
+                forwardPosition = (Vector2)transform.position + (Vector2)forwardDirection * GridManager.CellSize;
 
                 if (gridManager.IsWallAtPosition(forwardPosition))
                 {
@@ -119,19 +119,19 @@ public class MouseController : MonoBehaviour
     {
         // Текущее направление
         Vector2Int forwardDirection = directions[currentDirectionIndex];
-        Vector2 forwardPosition = (Vector2)transform.position + (Vector2)forwardDirection * 1f;
+        Vector2 forwardPosition = (Vector2)transform.position + (Vector2)forwardDirection * GridManager.CellSize;
 
         // Проверяем все три стороны
         if (!gridManager.IsWallAtPosition(forwardPosition)) return false;
 
         // Правая сторона
         Vector2Int rightDirection = directions[(currentDirectionIndex + 1) % 4];
-        Vector2 rightPosition = (Vector2)transform.position + (Vector2)rightDirection * 1f;
+        Vector2 rightPosition = (Vector2)transform.position + (Vector2)rightDirection * GridManager.CellSize;
         if (!gridManager.IsWallAtPosition(rightPosition)) return false;
 
         // Левая сторона
         Vector2Int leftDirection = directions[(currentDirectionIndex + 3) % 4];
-        Vector2 leftPosition = (Vector2)transform.position + (Vector2)leftDirection * 1f;
+        Vector2 leftPosition = (Vector2)transform.position + (Vector2)leftDirection * GridManager.CellSize;
         if (!gridManager.IsWallAtPosition(leftPosition)) return false;
 
         return true;
@@ -257,16 +257,16 @@ public class MouseController : MonoBehaviour
             Vector2Int forward = directions[currentDirectionIndex];
             Gizmos.color = Color.red;
             Gizmos.DrawLine(transform.position,
-                transform.position + (Vector3)(Vector2)forward * 1f * 0.8f);
+                transform.position + (Vector3)(Vector2)forward * GridManager.CellSize * 0.8f);
 
             Gizmos.color = Color.blue;
             Vector2Int right = directions[(currentDirectionIndex + 1) % 4];
             Gizmos.DrawLine(transform.position,
-                transform.position + (Vector3)(Vector2)right * 1f * 0.6f);
+                transform.position + (Vector3)(Vector2)right * GridManager.CellSize * 0.6f);
 
             Vector2Int left = directions[(currentDirectionIndex + 3) % 4];
             Gizmos.DrawLine(transform.position,
-                transform.position + (Vector3)(Vector2)left * 1f * 0.6f);
+                transform.position + (Vector3)(Vector2)left * GridManager.CellSize * 0.6f);
         }
     }
 }
