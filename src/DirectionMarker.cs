@@ -57,9 +57,7 @@ public class DirectionMarker : MonoBehaviour
             MouseController mouse = other.GetComponent<MouseController>();
             if (mouse != null)
             {
-                Vector2Int directionToSet = GetDirectionVector();
-
-                mouse.TryChangeDirection(directionToSet);
+                mouse.TryChangeDirection(GetDirectionVector());
 
                 // With disableAfterUse set, the marker hides and ignores triggers for cooldownTime
                 // seconds, then ReactivateMarker brings it back.
